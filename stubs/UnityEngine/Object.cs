@@ -4,10 +4,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
+#pragma warning disable CS0660, CS0661 // == is Unity's null check; Equals stays reference equality.
     /// <summary>
     /// Base of everything the engine owns; a destroyed object compares equal to null, as in Unity.
     /// </summary>
-#pragma warning disable CS0660, CS0661 // == is Unity's null check; Equals stays reference equality.
     public class Object
     {
         internal bool Destroyed;
