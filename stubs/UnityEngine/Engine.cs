@@ -161,14 +161,15 @@ namespace UnityEngine
             if (target is Component component)
             {
                 component.gameObject.Components.Remove(component);
-                Behaviours.Remove(component as MonoBehaviour);
-                return;
             }
-            var gameObject = (GameObject)target;
-            gameObject.transform.Children.ToList().ForEach(child => Remove(child.gameObject));
-            gameObject.transform.parent = null;
-            Objects.Remove(gameObject);
-            gameObject.Components.ForEach(c => c.Destroyed = true);
+            else
+            {
+                var gameObject = (GameObject)target;
+                gameObject.transform.Children.ToList().ForEach(child => Remove(child.gameObject));
+                gameObject.transform.parent = null;
+                Objects.Remove(gameObject);
+                gameObject.Components.ForEach(c => c.Destroyed = true);
+            }
             Behaviours.RemoveAll(b => b.Destroyed);
         }
 
