@@ -90,7 +90,7 @@ public static class GameHost
             item.AddComponent<Rigidbody2D>();
             items.SpawnList.Add(item);
         }
-        Create("Music").AddComponent<MusicController>();
+        AddMusic();
     }
 
     /// <summary>
@@ -132,7 +132,14 @@ public static class GameHost
         game.TimeSlider.value = 100;
         playerOne.GameController = game;
         playerTwo.GameController = game;
-        Create("Music").AddComponent<MusicController>();
+        AddMusic();
+    }
+
+    private static void AddMusic()
+    {
+        var music = Create("Music");
+        music.AddComponent<AudioSource>().clip = new AudioClip { name = "Music" };
+        music.AddComponent<MusicController>();
     }
 
     private static GameObject Create(string name, GameObject parent = null, float x = 0, float y = 0,

@@ -199,6 +199,8 @@ public class GameController : MonoBehaviour
         {
             _timedOut = true;
         }
+        _playerOneController.IsPlayerOneActive = false;
+        _playerTwoController.IsPlayerTwoActive = false;
         TimeSlider.gameObject.SetActive(false);
         GameOver();
     }

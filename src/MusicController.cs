@@ -15,9 +15,8 @@ public class MusicController : MonoBehaviour
             Instance = this;
             DontDestroyOnLoad(Instance);
         }  else {
-            // Destroy(this) removes only the component, so a duplicate's GameObject stays in the
-            // scene.
-            Destroy(this);
+            // The duplicate goes with its GameObject, so only the first instance's music plays.
+            Destroy(gameObject);
         }
     }
     

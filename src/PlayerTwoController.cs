@@ -176,7 +176,11 @@ public class PlayerTwoController : MonoBehaviour
     private IEnumerator InitializePlayerTwoSprite(float time)
     {
         yield return new WaitForSeconds(time);
-        _playerTwoGameObjectSpriteRenderer.sprite = PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(global::GameController.CurrentAssembleObjectType)];
+        // An arrow placed during the delay has already moved the sprite on.
+        if (_lastSpriteNumber == 0)
+        {
+            _playerTwoGameObjectSpriteRenderer.sprite = PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(global::GameController.CurrentAssembleObjectType)];
+        }
     }
     
     private IEnumerator InitializeArrowSprites(float time, GameObject arrow)
@@ -184,6 +188,10 @@ public class PlayerTwoController : MonoBehaviour
         yield return new WaitForSeconds(time);
         arrow.SetActive(true);
         var alpha = arrow.GetComponent<SpriteRenderer>().color;
-        arrow.GetComponent<SpriteRenderer>().color = new Color(alpha.r, alpha.g, alpha.b, 0.4f);
+        // Only arrows still pending fade; one placed during the delay stays opaque.
+        if (_spawnedArrowsList.Contains(arrow))
+        {
+            arrow.GetComponent<SpriteRenderer>().color = new Color(alpha.r, alpha.g, alpha.b, 0.4f);
+        }
     }
 }

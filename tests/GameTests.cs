@@ -158,6 +158,7 @@ public class GameTests
         var music = FindOne<MusicController>();
         Play("click NewGame", "");
         Assert.Same(music, FindOne<MusicController>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioSource>());
     }
 
     [Fact]
@@ -258,6 +259,9 @@ public class GameTests
     public void ASecondSpaceBeforeThePromptLosesTheGame()
     {
         StartGame();
+        Play("Space", "Space");
+        AssertGameOver("Player One Lost!", "You repaired 0 objects.");
+        PlayRound();
         Play("Space", "Space");
         AssertGameOver("Player One Lost!", "You repaired 0 objects.");
     }

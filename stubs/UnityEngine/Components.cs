@@ -64,13 +64,21 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The audio device's stand-in: playing a clip prints its name.
+    /// The audio device's stand-in: playing a clip prints its name, and a source shows its clip as
+    /// playing.
     /// </summary>
-    public static class AudioSource
+    public class AudioSource : Component
     {
+        public AudioClip clip;
+
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
         {
             Console.WriteLine("Sound: " + clip.name);
+        }
+
+        internal override string Shows()
+        {
+            return "plays \"" + clip.name + "\"";
         }
     }
 }

@@ -11,8 +11,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// One frame is 0.02 s of game time: Start where it is due, FixedUpdate and the physics step,
-    /// Update, the coroutines whose wait is over, the deferred Destroys, a pending scene load, and
-    /// then the screen is printed when it changed.
+    /// Update, the coroutines whose wait is over, a pending scene load, the deferred Destroys (those
+    /// from the load's Awake too), and then the screen is printed when it changed.
     /// </summary>
     public static class Engine
     {
@@ -89,14 +89,14 @@ namespace UnityEngine
                     Resume(waiting.Owner, waiting.Routine);
                 }
             }
-            Doomed.ForEach(Remove);
-            Doomed.Clear();
             if (PendingScene != null)
             {
                 var sceneName = PendingScene;
                 PendingScene = null;
                 Load(sceneName);
             }
+            Doomed.ForEach(Remove);
+            Doomed.Clear();
             Render();
         }
 
