@@ -84,11 +84,11 @@ public class PlayerTwoController : MonoBehaviour
     private void DoTheJob(string tag, KeyCode keycode)
     {
         // An empty or exhausted expected sequence counts as a wrong press.
-        if (global::GameController.ExpectedInputs.Count != 0)
+        if (GameController.ExpectedInputs.Count != 0)
         {
-            if (global::GameController.ExpectedInputs[0] == keycode)
+            if (GameController.ExpectedInputs[0] == keycode)
             {
-            global::GameController.ExpectedInputs.RemoveAt(0);
+            GameController.ExpectedInputs.RemoveAt(0);
             // Any remaining arrow with the tag is taken; which copy does not matter because only
             // the key order is checked.
             var arrow = _spawnedArrowsList.FirstOrDefault(x => x.CompareTag(tag));
@@ -103,14 +103,14 @@ public class PlayerTwoController : MonoBehaviour
                 // Sprites are stored as four per object type in PlayerTwoSpritesListTypes order,
                 // e.g. the second type uses indices 4 to 7, with 7 being the finished object.
                 _playerTwoGameObjectSpriteRenderer.sprite =
-                    PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(global::GameController.CurrentAssembleObjectType) + 3];
+                    PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(GameController.CurrentAssembleObjectType) + 3];
             }
             else 
             {
                 if (_lastSpriteNumber < 3)
                 {
                     _playerTwoGameObjectSpriteRenderer.sprite =
-                        PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(global::GameController.CurrentAssembleObjectType) + _lastSpriteNumber];
+                        PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(GameController.CurrentAssembleObjectType) + _lastSpriteNumber];
                 }
             }
         }
@@ -179,7 +179,7 @@ public class PlayerTwoController : MonoBehaviour
         // An arrow placed during the delay has already moved the sprite on.
         if (_lastSpriteNumber == 0)
         {
-            _playerTwoGameObjectSpriteRenderer.sprite = PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(global::GameController.CurrentAssembleObjectType)];
+            _playerTwoGameObjectSpriteRenderer.sprite = PlayerTwoSpritesList[4 * PlayerTwoSpritesListTypes.IndexOf(GameController.CurrentAssembleObjectType)];
         }
     }
     
