@@ -93,9 +93,9 @@ public class PlayerTwoController : MonoBehaviour
             // the key order is checked.
             var arrow = _spawnedArrowsList.FirstOrDefault(x => x.CompareTag(tag));
             arrow.transform.parent = PlayerTwoGameObject.transform;
-            var alpha = arrow.GetComponent<SpriteRenderer>().color;
+            var color = arrow.GetComponent<SpriteRenderer>().color;
             // A placed arrow turns fully opaque; pending ones stay at 0.4 alpha.
-            arrow.GetComponent<SpriteRenderer>().color = new Color(alpha.r, alpha.g, alpha.b, 1f);
+            arrow.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1f);
             _spawnedArrowsList.Remove(arrow);
             _lastSpriteNumber += 1;
             if (!_spawnedArrowsList.Any())
@@ -187,11 +187,11 @@ public class PlayerTwoController : MonoBehaviour
     {
         yield return new WaitForSeconds(time);
         arrow.SetActive(true);
-        var alpha = arrow.GetComponent<SpriteRenderer>().color;
+        var color = arrow.GetComponent<SpriteRenderer>().color;
         // Only arrows still pending fade; one placed during the delay stays opaque.
         if (_spawnedArrowsList.Contains(arrow))
         {
-            arrow.GetComponent<SpriteRenderer>().color = new Color(alpha.r, alpha.g, alpha.b, 0.4f);
+            arrow.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 0.4f);
         }
     }
 }
