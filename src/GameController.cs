@@ -170,10 +170,8 @@ public class GameController : MonoBehaviour
     {
         // Reverse works in place, so ExpectedInputs and PlayerOneInputs end up as the same
         // reversed list; player two's RemoveAt empties both.
-        var inputsAlias = PlayerOneInputs;
         PlayerOneInputs.Reverse();
         ExpectedInputs = PlayerOneInputs;
-        PlayerOneInputs = inputsAlias;
     }
 
     public void PassSpawnedArrowsToPlayerTwo(List<GameObject> spawnedArrows)
