@@ -12,13 +12,13 @@ public class MenuItemForceScript : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        foreach (var o in SpawnList)
+        foreach (var prefab in SpawnList)
         {
             // The integer Random.Range excludes its upper bound, so x falls in -10 to 9 and y in
             // -5 to 4.
-            var temp = Instantiate(o, new Vector2(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-5, 5)),
+            var item = Instantiate(prefab, new Vector2(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-5, 5)),
                 Quaternion.identity);
-            temp.GetComponent<Rigidbody2D>()
+            item.GetComponent<Rigidbody2D>()
                 .AddForce(new Vector2(UnityEngine.Random.Range(-40, 40), UnityEngine.Random.Range(-40, 40)));
         }
     }
