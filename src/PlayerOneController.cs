@@ -41,22 +41,22 @@ public class PlayerOneController : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.W))
             {
-                DoTheJob("UpArrow", KeyCode.W);
+                RemoveArrow("UpArrow", KeyCode.W);
             }
 
             if (Input.GetKeyDown(KeyCode.S))
             {
-                DoTheJob("DownArrow", KeyCode.S);
+                RemoveArrow("DownArrow", KeyCode.S);
             }
 
             if (Input.GetKeyDown(KeyCode.D))
             {
-                DoTheJob("RightArrow", KeyCode.D);
+                RemoveArrow("RightArrow", KeyCode.D);
             }
     
             if (Input.GetKeyDown(KeyCode.A))
             {
-                DoTheJob("LeftArrow", KeyCode.A);
+                RemoveArrow("LeftArrow", KeyCode.A);
             }
 
             // Checked every frame while active, so once the list is empty the missing piece keeps
@@ -87,7 +87,7 @@ public class PlayerOneController : MonoBehaviour
         }
     }
 
-    private void DoTheJob(string tag, KeyCode keycode)
+    private void RemoveArrow(string tag, KeyCode keycode)
     {
         // Pressing a direction with no remaining arrow of that tag loses the game immediately.
         if (_spawnedArrowsList.Any(x => x.CompareTag(tag)))

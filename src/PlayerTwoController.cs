@@ -40,22 +40,22 @@ public class PlayerTwoController : MonoBehaviour
             {
                 // Arrow keys are mapped to player one's W/A/S/D codes so they compare directly
                 // with ExpectedInputs.
-                DoTheJob("UpArrow", KeyCode.W);
+                PlaceArrow("UpArrow", KeyCode.W);
             }
 
             if (Input.GetKeyDown(KeyCode.DownArrow))
             {
-                DoTheJob("DownArrow", KeyCode.S);
+                PlaceArrow("DownArrow", KeyCode.S);
             }
 
             if (Input.GetKeyDown(KeyCode.RightArrow))
             {
-                DoTheJob("RightArrow", KeyCode.D);
+                PlaceArrow("RightArrow", KeyCode.D);
             }
     
             if (Input.GetKeyDown(KeyCode.LeftArrow))
             {
-                DoTheJob("LeftArrow", KeyCode.A);
+                PlaceArrow("LeftArrow", KeyCode.A);
             }
 
             if (!_spawnedArrowsList.Any())
@@ -81,7 +81,7 @@ public class PlayerTwoController : MonoBehaviour
         }
     }
     
-    private void DoTheJob(string tag, KeyCode keycode)
+    private void PlaceArrow(string tag, KeyCode keycode)
     {
         // An empty or exhausted expected sequence counts as a wrong press.
         if (GameController.ExpectedInputs.Count != 0)
