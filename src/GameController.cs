@@ -84,10 +84,10 @@ public class GameController : MonoBehaviour
         
         // Random.Range with ints excludes the upper bound, so this picks a valid index; an empty
         // prefab list would break the indexing below.
-        int prefab = Random.Range(0, MissingPiecePrefabs.Count);
-        CurrentAssembleObjectType = MissingPiecePrefabTypes[prefab];
+        int prefabIndex = Random.Range(0, MissingPiecePrefabs.Count);
+        CurrentAssembleObjectType = MissingPiecePrefabTypes[prefabIndex];
         _selectedMissingPiece =
-            Instantiate(MissingPiecePrefabs[prefab], _playerOneController.transform);
+            Instantiate(MissingPiecePrefabs[prefabIndex], _playerOneController.transform);
         _selectedMissingPiece.SetActive(false);
         
         Debug.Log(CurrentAssembleObjectType.ToString());
@@ -149,10 +149,10 @@ public class GameController : MonoBehaviour
 
         Debug.Log(_difficulty);
         
-        int newMissingPiece = Random.Range(0, MissingPiecePrefabs.Count);
-        CurrentAssembleObjectType = MissingPiecePrefabTypes[newMissingPiece];
+        int newPrefabIndex = Random.Range(0, MissingPiecePrefabs.Count);
+        CurrentAssembleObjectType = MissingPiecePrefabTypes[newPrefabIndex];
         _selectedMissingPiece =
-            Instantiate(MissingPiecePrefabs[newMissingPiece], _playerOneController.transform);
+            Instantiate(MissingPiecePrefabs[newPrefabIndex], _playerOneController.transform);
         _selectedMissingPiece.SetActive(false);
         
         // Must follow the new prefab pick so player two's copies and sprites use the new object
